@@ -106,18 +106,18 @@ namespace UnityEngine
         internal static void Triggers()
         {
             List<Collider> all = Engine.Active<Collider>();
+            Vector3[] min = all.Select(c => c.Min).ToArray(), max = all.Select(c => c.Max).ToArray();
             var now = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < all.Count; i++)
+            int[] order = Enumerable.Range(0, all.Count).OrderBy(i => min[i].z).ToArray();
+            for (int a = 0; a < order.Length; a++)
             {
-                Vector3 amin = all[i].Min, amax = all[i].Max;
-                for (int j = i + 1; j < all.Count; j++)
+                int i = order[a];
+                for (int b = a + 1; b < order.Length && min[order[b]].z < max[i].z; b++)
                 {
-                    Collider b = all[j];
-                    if (!all[i].isTrigger && !b.isTrigger) continue;
-                    Vector3 bmin = b.Min, bmax = b.Max;
-                    if (amin.x < bmax.x && bmin.x < amax.x && amin.y < bmax.y && bmin.y < amax.y && amin.z < bmax.z && bmin.z < amax.z)
+                    int j = order[b];
+                    if ((all[i].isTrigger || all[j].isTrigger) && min[i].x < max[j].x && min[j].x < max[i].x && min[i].y < max[j].y && min[j].y < max[i].y)
                     {
-                        now.Add((all[i], b));
+                        now.Add(i < j ? (all[i], all[j]) : (all[j], all[i]));
                     }
                 }
             }
