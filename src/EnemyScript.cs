@@ -229,12 +229,12 @@ public class EnemyScript : MonoBehaviour
         foreach (TileScript tile in coveredTiles)
         {
             tile.threatCount--;
+            tile.enemyThreatList.Remove(this);
             // The threat count is shared by every piece covering the tile, so the tile's flag is
             // cleared only when the last one leaves.
             if (tile.threatCount <= 0)
             { 
                 tile.enemyTileCovered = false;
-                tile.enemyThreatList.Remove(this);
             }
             
         }
@@ -290,6 +290,7 @@ public class EnemyScript : MonoBehaviour
 
             // Tiles are released even after game over, unlike in DisableEnemyPiece.
             UncheckValidTiles();
+            playerScript.enemiesCaptured.Add(gameObject);
             
             gameObject.SetActive(false);
             

@@ -589,9 +589,9 @@ public class PlayerScript : MonoBehaviour
                         if (countDown >= 60) countDown = 60;
 
                         enemysCapturedCount++;
+                        enemiesCaptured.Add(targetTransform.GetComponent<TileScript>().enemyObject);
                         scoreText.text = currentScore.ToString();
                         crystalsText.text = currentCrystals.ToString();
-                        targetTransform.GetComponent<TileScript>().enemyObject.GetComponent<EnemyScript>().UncheckValidTiles();
                         targetTransform.GetComponent<TileScript>().enemyObject.SetActive(false);
                         targetTransform.GetComponent<TileScript>().enemyObject.transform.rotation = Quaternion.identity;
                         targetTransform.GetComponent<TileScript>().enemyOccupied = false;
@@ -605,6 +605,7 @@ public class PlayerScript : MonoBehaviour
 
                         if (sheild)
                         {
+                            turnOffGameOverinND = true;
                         }
                         else {
                             if (gameManager.classicPlay)
@@ -638,8 +639,6 @@ public class PlayerScript : MonoBehaviour
                         soundAudioSource.PlayDelayed(0.5f);
                         enemyAnimator = targetTransform.GetComponent<TileScript>().enemyThreatList[0].GetComponentInChildren<Animator>();
                         enemyAnimator.Play("Attack_2");
-                        // turnOffGameOverinND is always false here, so classic play always plays
-                        // the death clip.
                         if(gameManager.classicPlay && !turnOffGameOverinND) aniamtor.Play("Die_2");
 
                         if (turnOffGameOverinND)
