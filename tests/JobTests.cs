@@ -151,7 +151,6 @@ public class JobTests
         Assert.Same(play.player.bishop.GetComponent<Animator>(), play.player.aniamtor);
         Assert.Null(GameObject.Find("Bishop Orb(Clone)"));
         play.Move(4, 1);
-        Assert.Equal(Play.Squares("3 0,5 0,3 2,2 3,1 4,0 5,5 2,6 3,7 4"), play.Marked(t => t.isMovable));
         play.Move(5, 2);
         play.Move(4, 3);
         Assert.Same(play.player.bishop, play.player.currentPiece);

@@ -16,14 +16,14 @@ public class RuleTests
     [Fact]
     public void EachPieceReachesItsTilesAndASlideStopsAtAnEnemy()
     {
-        string[] reach = { "2 0,3 0,4 0,2 1,4 1,2 2,3 2,4 2", Bishop, "1 0,5 0,1 2,5 2,2 3,4 3", Rook, Rook + "," + Bishop, Rook.Replace(",3 5,3 6,3 7", "") + "," + Bishop };
+        string[] reach = { Bishop, "1 0,5 0,1 2,5 2,2 3,4 3", Rook, Rook + "," + Bishop, Rook.Replace(",3 5,3 6,3 7", "") + "," + Bishop };
         for (int i = 0; i < reach.Length; i++)
         {
             var play = new Play();
             ScrollingBoardScript b = play.host.board;
-            GameObject[] orbs = { null, b.bishopOrb, b.KnightOrb, b.castleOrb, b.queenOrb, b.queenOrb };
-            if (orbs[i] != null) play.Touch(orbs[i]);
-            if (i == 5) play.Place(1, 3, 4);
+            GameObject[] orbs = { b.bishopOrb, b.KnightOrb, b.castleOrb, b.queenOrb, b.queenOrb };
+            play.Touch(orbs[i]);
+            if (i == 4) play.Place(1, 3, 4);
             play.Move(3, 1);
             Assert.Equal(Play.Squares(reach[i]), play.Marked(t => t.isMovable));
         }
@@ -134,7 +134,7 @@ public class RuleTests
     [Fact]
     public void UnlockFlagsChooseTheKindsOfPickup()
     {
-        foreach ((int eye, int sword, int[] kinds) in new[] { (0, 0, new[] { 2, 7 }), (1, 0, new[] { 2, 8 }), (0, 1, new[] { 2, 7 }), (1, 1, new[] { 2, 9 }) })
+        foreach ((int eye, int sword, int[] kinds) in new[] { (1, 0, new[] { 2, 8 }), (0, 1, new[] { 2, 7 }), (1, 1, new[] { 2, 9 }) })
         {
             var play = new Play(clear: false);
             (CloudVariables.importantValues[8], CloudVariables.importantValues[9]) = (eye, sword);

@@ -37,12 +37,10 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, object> properties = new Dictionary<string, object>();
-        public Shader shader;
         public Color color = Color.white;
 
         public Material(Shader shader)
         {
-            this.shader = shader;
         }
 
         public void SetTexture(string property, Texture value) => properties[property] = value;
@@ -67,11 +65,7 @@ namespace UnityEngine
     {
         Material own;
 
-        public Material material
-        {
-            get { return own ??= new Material(null); }
-            set { own = value; }
-        }
+        public Material material => own ??= new Material(null);
     }
 
     public class ParticleSystem : Component
