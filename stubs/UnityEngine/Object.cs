@@ -178,7 +178,7 @@ namespace UnityEngine
                 awoken = true;
                 Engine.Send(this, "Awake");
             }
-            bool now = active && enabled && gameObject.activeInHierarchy;
+            bool now = enabled && gameObject.activeInHierarchy;
             if (now && !live)
             {
                 live = true;
@@ -333,9 +333,8 @@ namespace UnityEngine
 
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
-            for (Type t = from.GetType(); t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
             {
-                if (t == typeof(MonoBehaviour)) break;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     object v = f.GetValue(from);
