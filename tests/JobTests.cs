@@ -180,7 +180,7 @@ public class JobTests
     public void CountdownTicksAndEndsTheRunAtZero()
     {
         var play = new Play(classic: false);
-        play.Wait(3f);
+        play.Wait(2.9f);
         Assert.Equal((58f, 57), (play.player.timerSlider.value, play.player.countDown));
         play.player.countDown = 2;
         play.Wait(2.1f);

@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public enum HideFlags
     {
-        None = 0,
         HideAndDontSave = 61
     }
 
@@ -71,7 +70,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t = 0f)
         {
-            Engine.destroys.Add((obj, Time.time + t));
+            Engine.destroys.Add((obj, Time.now + t));
         }
 
         public static void DestroyImmediate(Object obj)
@@ -158,11 +157,6 @@ namespace UnityEngine
             {
                 if (c.routine == routine) c.stopped = true;
             }
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            routine.stopped = true;
         }
 
         /// <summary>

@@ -27,19 +27,17 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public float mass = 1f;
         public Vector3 velocity;
 
         public void AddForce(Vector3 force)
         {
-            velocity += force * 0.02f / mass;
+            velocity += force * 0.02f;
         }
     }
 
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
         public Transform transform => collider.transform;
     }
@@ -88,7 +86,7 @@ namespace UnityEngine
                 }
                 if (near > 0f && far - near > Graze && near <= maxDistance)
                 {
-                    hits.Add(new RaycastHit { collider = c, distance = near, point = origin + d * near });
+                    hits.Add(new RaycastHit { collider = c, distance = near });
                 }
             }
             return hits.OrderBy(h => h.distance).ToArray();
