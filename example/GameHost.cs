@@ -68,6 +68,7 @@ public class GameHost
         buttons.soundImage = Add<Image>("Sound Button", buttons.pauseScreen);
         manager.soundImage = Add<Image>("Sound Icon", canvas, false);
         fade.fadeImage = Add<Image>("FadeImage", canvas);
+        fade.mainMenu = buttons.mainMenu;
 
         GameObject cam = new GameObject("Main Camera");
         cam.AddComponent<Camera>().fieldOfView = 60f;

@@ -3,17 +3,20 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Fades the screen in when the player goes home.
+/// Fades the screen in on the main menu when the player goes home.
 /// </summary>
 public class ButtonScript2 : MonoBehaviour
 {
     public Image fadeImage;
+    public GameObject mainMenu;
 
     /// <summary>
-    /// Shows the fade image and takes its alpha from 1 to 0 over about a second, then hides it.
+    /// Shows the main menu and the fade image, and takes its alpha from 1 to 0 over about a
+    /// second, then hides it.
     /// </summary>
     public void Fade()
     {
+        mainMenu.SetActive(true);
         fadeImage.gameObject.SetActive(true);
         StartCoroutine(FadeOut());
     }

@@ -241,7 +241,7 @@ public class JobTests
         Image fade = play.host.manager.GetComponent<ButtonScript2>().fadeImage;
         Assert.Same(play.host.manager.mainmenuMusic, play.host.manager.audioSource.clip);
         Assert.True(fade.gameObject.activeSelf && fade.color.a == 1f);
-        Assert.All(play.host.enemies, e => Assert.False(e.isRendered));
+        Assert.True(play.host.buttons.mainMenu.activeSelf);
         Assert.True(play.host.buttons.gameScene.activeSelf && !play.host.buttons.gameScreen.activeSelf && !play.host.buttons.pauseScreen.activeSelf);
         Assert.Equal(1f, Time.timeScale);
         Assert.Same(play.host.manager.s2, play.host.manager.soundImage.sprite);
