@@ -81,8 +81,9 @@ public class GameHost
         cam.AddComponent<ColorCorrectionEffect>().shader = shader;
         cam.AddComponent<EdgeDetectEffect>().shader = shader;
         cam.AddComponent<GrayscaleEffect>().shader = shader;
-        GameObject cleaner = Trigger(Child("PieceCleaner", cam), new Vector3(8f, 1f, 0.5f));
-        cleaner.transform.position = new Vector3(0f, 0.5f, -8.5f);
+        // From just over the tiles, where the eye stone's markers lie, up over the pieces.
+        GameObject cleaner = Trigger(Child("PieceCleaner", cam), new Vector3(8f, 1.4f, 0.5f));
+        cleaner.transform.position = new Vector3(0f, 0.3f, -8.5f);
 
         buttons.gameScene = new GameObject("Game Scene");
         GameObject boardObject = Child("Board", buttons.gameScene);

@@ -359,13 +359,19 @@ public class JobTests
         var markers = play.host.manager.spawnedObjects.Where(o => o.GetComponent<ThreatTileScript>() != null).ToList();
         Assert.Equal(play.host.tiles.Count(t => t.threatCount > 0), markers.Count);
         Assert.All(markers, m => Assert.True(play.host.tiles.Single(t => t.transform.position.x == m.transform.position.x && t.transform.position.z == m.transform.position.z).threatCount > 0));
-        GameObject swept = markers[0], cleaned = markers.First(m => m.transform.position.z != swept.transform.position.z);
-        GameObject.Find("PieceCleaner").transform.position = swept.transform.position;
+        float[] rows = markers.Select(m => m.transform.position.z).ToArray();
+        Camera.main.GetComponent<SmoothCameraFollowScript>().enabled = false;
+        for (float z = -9.5f; z <= -1.5f; z += 0.25f)
+        {
+            Camera.main.transform.position = new Vector3(0f, 7f, z);
+            Engine.Frame(1f / 30f);
+        }
+        Assert.Equal(rows.Select(z => z > 0f), markers.Select(m => m != null));
+        GameObject cleaned = markers.First(m => m != null);
         var tileCleaner = new GameObject("TileCleaner");
         tileCleaner.AddComponent<BoxCollider>().isTrigger = true;
         tileCleaner.transform.position = cleaned.transform.position;
-        play.Wait(0.1f);
-        Assert.True(swept == null && cleaned == null);
-        Assert.Contains(markers, m => m != null);
+        Engine.Frame(1f / 30f);
+        Assert.True(cleaned == null);
     }
 }
