@@ -67,6 +67,7 @@ public class GameHost
         buttons.distanceText = Add<Text>("Distance", buttons.gameOverScreen);
         buttons.soundImage = Add<Image>("Sound Button", buttons.pauseScreen);
         manager.soundImage = Add<Image>("Sound Icon", canvas, false);
+        buttons.soundImage.sprite = manager.soundImage.sprite = manager.s1;
         fade.fadeImage = Add<Image>("FadeImage", canvas);
         fade.mainMenu = buttons.mainMenu;
 
@@ -293,15 +294,19 @@ public class GameHost
     }
 
     /// <summary>
-    /// The active panels, the run's numbers, the results when shown, and the board from two rows
-    /// behind the player to nine ahead.
+    /// The active panels with the sound images shown, the run's numbers with the coins while board
+    /// selection is shown, the results when shown, and the board from two rows behind the player
+    /// to nine ahead.
     /// </summary>
     public string Screen()
     {
         var s = new StringBuilder();
         GameObject[] panels = { buttons.mainMenu, buttons.boardSelection, buttons.gameScreen, buttons.gameOverScreen, buttons.pauseScreen };
-        s.AppendLine("screens: " + string.Join(", ", panels.Where(p => p.activeSelf).Select(p => p.name)));
-        s.AppendLine($"score {player.currentScore}  crystals {player.currentCrystals}  timer {player.timerSlider.value}  music {manager.audioSource.clip.name}{(manager.audioSource.mute ? " (muted)" : "")}");
+        s.Append("screens: " + string.Join(", ", panels.Where(p => p.activeSelf).Select(p => p.name)));
+        foreach (Image sound in new[] { buttons.soundImage, manager.soundImage }.Where(i => i.gameObject.activeInHierarchy)) s.Append($"  {sound.name.ToLower()} {sound.sprite.name}");
+        s.AppendLine();
+        s.Append($"score {player.currentScore}  crystals {player.currentCrystals}  timer {player.timerSlider.value}  music {manager.audioSource.clip.name}{(manager.audioSource.mute ? " (muted)" : "")}");
+        s.AppendLine(buttons.boardSelection.activeSelf ? "  coins " + buttons.currentCoinsText.text : "");
         char piece = player.currentPiece.name == "White Horse" ? 'N' : player.currentPiece.name[6];
         (int col, int row) = Square(player.transform.position);
         s.AppendLine($"piece {piece}  column {col}  row {row}  gameOver {player.gameOver}");

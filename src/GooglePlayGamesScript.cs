@@ -1,3 +1,5 @@
+// Stand-in for the online game service this script is named for (cloud saves and leaderboards),
+// written for this build: the progress is kept in PlayerPrefs and scores go to Social.ReportScore.
 using UnityEngine;
 
 /// <summary>
