@@ -31,6 +31,10 @@ public class JobTests
         Assert.True(host.buttons.gameScreen.activeSelf && host.buttons.gameScene.activeSelf && host.buttons.timerText.gameObject.activeSelf);
         host.Run("wait 2.1");
         Assert.Equal(58, host.player.countDown);
+        host.Run("press ButtonScript.HomeButton");
+        host.Run("press ButtonScript.Classic_Button");
+        host.Run("press ButtonScript.Board_1");
+        Assert.True(host.buttons.gameScreen.activeSelf && !host.buttons.timerText.gameObject.activeSelf);
     }
 
     [Fact]
@@ -161,19 +165,26 @@ public class JobTests
     }
 
     [Fact]
-    public void RangedPieceFiresItsFireballWhenCapturing()
+    public void EachRangedPieceFiresItsOwnFireballWhenCapturing()
     {
-        var play = new Play();
-        play.Touch(play.host.board.bishopOrb);
-        play.Place(1, 4, 1);
-        play.Click(4, 1);
-        play.Wait(0.9f);
-        GameObject ball = GameObject.Find("Bishop Fireball(Clone)");
-        Assert.Same(play.player, ball.GetComponent<ETFXProjectileScript>().playerScript);
-        Vector3 forward = play.player.transform.forward;
-        Assert.Equal(forward * 10f, ball.GetComponent<Rigidbody>().velocity);
-        Assert.Equal(forward, (ball.transform.position - play.player.fireSpawnPoint.position).normalized);
-        Assert.Null(GameObject.Find("Queen Fireball(Clone)"));
+        string[] pieces = { "Bishop", "Knight", "Rook", "Queen" };
+        (int c, int r)[] targets = { (4, 2), (4, 3), (3, 2), (4, 2) };
+        for (int i = 0; i < 4; i++)
+        {
+            var play = new Play();
+            ScrollingBoardScript b = play.host.board;
+            play.Touch(new[] { b.bishopOrb, b.KnightOrb, b.castleOrb, b.queenOrb }[i]);
+            play.Move(3, 1);
+            play.Place(1, targets[i].c, targets[i].r);
+            play.Click(targets[i].c, targets[i].r);
+            play.Wait(0.9f);
+            GameObject ball = GameObject.Find(pieces[i] + " Fireball(Clone)");
+            Assert.Same(play.player, ball.GetComponent<ETFXProjectileScript>().playerScript);
+            Vector3 forward = play.player.transform.forward;
+            Assert.Equal(forward * 10f, ball.GetComponent<Rigidbody>().velocity);
+            Assert.Equal(forward, (ball.transform.position - play.player.fireSpawnPoint.position).normalized);
+            Assert.All(pieces.Where(p => p != pieces[i]), p => Assert.Null(GameObject.Find(p + " Fireball(Clone)")));
+        }
     }
 
     [Fact]
@@ -212,11 +223,19 @@ public class JobTests
     public void RestartResetsTheRunAndShowsCapturedEnemies()
     {
         var play = new Play(classic: false);
-        EnemyScript bishop = play.Place(2, 3, 1);
-        play.Move(3, 1);
+        CloudVariables.importantValues[2] = 1;
+        play.Touch(play.host.board.bishopOrb);
+        EnemyScript bishop = play.Place(2, 4, 1);
+        play.Move(4, 1);
+        for (int frame = 0; frame < 3; frame++)
+        {
+            Camera.main.transform.position = new Vector3(0f, 7f, 10.5f);
+            Engine.Frame(1f / 30f);
+        }
+        Assert.Contains(play.host.board.layers, l => l.position.z == 30f);
         play.player.countDown = 1;
         play.Wait(1.1f);
-        Assert.True(play.host.buttons.gameOverScreen.activeSelf);
+        Assert.True(play.host.buttons.gameOverScreen.activeSelf && play.player.bishop.activeSelf);
         play.host.Run("press ButtonScript.RestartButton");
         Assert.Same(play.host.manager.gameplayMusic, play.host.manager.audioSource.clip);
         Assert.True(play.host.manager.audioSource.isPlaying);
@@ -226,7 +245,10 @@ public class JobTests
         Assert.Equal((0, 0, 0, 59), (play.player.currentScore, play.player.currentCrystals, play.player.enemysCapturedCount, play.player.countDown));
         Assert.Equal(new Vector3(-0.5f, 0f, -4.5f), play.player.transform.position);
         Assert.Equal(new Vector3(0f, 7f, -9.5f), Camera.main.transform.position);
-        Assert.Equal(0f, play.host.board.layers[0].position.z);
+        Assert.Equal(new[] { 0f, 20f, 10f }, play.host.board.layers.Select(l => l.position.z));
+        PlayerScript p = play.player;
+        Assert.True(p.king.activeSelf && !p.bishop.activeSelf && !p.queen.activeSelf && !p.knight.activeSelf && !p.castle.activeSelf);
+        Assert.Same(p.king, p.currentPiece);
         play.Wait(1.1f);
         Assert.Equal(58, play.player.countDown);
     }

@@ -41,6 +41,11 @@ public class RuleTests
             Assert.Equal(Play.Squares(marks[type - 1]), fresh.Marked(t => t.enemyTileCovered));
         }
 
+        var blocked = new Play();
+        blocked.Place(1, 3, 6);
+        blocked.Place(4, 3, 4);
+        Assert.Equal(Play.Squares(marks[3].Replace(",3 7", "") + ",2 5,4 5"), blocked.Marked(t => t.enemyTileCovered));
+
         var play = new Play();
         EnemyScript rook = play.Place(4, 0, 2);
         play.Place(5, 3, 1);
