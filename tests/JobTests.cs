@@ -127,8 +127,7 @@ public class JobTests
         for (int layer = 2; layer <= 15; layer++)
         {
             int min = board.difficultyLevelMin, max = board.difficultyLevelMax, level = board.level;
-            Camera.main.transform.position = new Vector3(0f, 7f, 10f * layer - 19.5f);
-            Engine.Frame(1f / 30f);
+            play.CameraAt(10f * layer - 19.5f);
             Transform recycled = board.layers.OrderBy(l => l.position.z).Last();
             Assert.Equal(10f * layer, recycled.position.z);
             if (level % 5 == 0) (min, max) = (level, max + 5);
@@ -227,11 +226,7 @@ public class JobTests
         play.Touch(play.host.board.bishopOrb);
         EnemyScript bishop = play.Place(2, 4, 1);
         play.Move(4, 1);
-        for (int frame = 0; frame < 3; frame++)
-        {
-            Camera.main.transform.position = new Vector3(0f, 7f, 10.5f);
-            Engine.Frame(1f / 30f);
-        }
+        for (int frame = 0; frame < 3; frame++) play.CameraAt(10.5f);
         Assert.Contains(play.host.board.layers, l => l.position.z == 30f);
         play.player.countDown = 1;
         play.Wait(1.1f);
@@ -383,11 +378,7 @@ public class JobTests
         Assert.All(markers, m => Assert.True(play.host.tiles.Single(t => t.transform.position.x == m.transform.position.x && t.transform.position.z == m.transform.position.z).threatCount > 0));
         float[] rows = markers.Select(m => m.transform.position.z).ToArray();
         Camera.main.GetComponent<SmoothCameraFollowScript>().enabled = false;
-        for (float z = -9.5f; z <= -1.5f; z += 0.25f)
-        {
-            Camera.main.transform.position = new Vector3(0f, 7f, z);
-            Engine.Frame(1f / 30f);
-        }
+        for (float z = -9.5f; z <= -1.5f; z += 0.25f) play.CameraAt(z);
         Assert.Equal(rows.Select(z => z > 0f), markers.Select(m => m != null));
         GameObject cleaned = markers.First(m => m != null);
         var tileCleaner = new GameObject("TileCleaner");

@@ -147,8 +147,7 @@ public class RuleTests
             var seen = new HashSet<int>();
             for (int layer = 2; layer <= 150; layer++)
             {
-                Camera.main.transform.position = new Vector3(0f, 7f, 10f * layer - 19.5f);
-                Engine.Frame(1f / 30f);
+                play.CameraAt(10f * layer - 19.5f);
                 if (layer % 3 == 0) seen.Add(play.host.board.rrr);
             }
             Assert.Equal(kinds, new[] { seen.Min(), seen.Max() });
