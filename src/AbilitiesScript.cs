@@ -58,6 +58,7 @@ public class AbilitiesScript : MonoBehaviour
                 playerScript.spellCircleParticleGreen.gameObject.SetActive(true);
                 playerScript.spellCircleParticleRed.gameObject.SetActive(true);
                 playerScript.spellCircleParticleBlue.gameObject.SetActive(true);
+                playerScript.spellCircleParticlePink.gameObject.SetActive(true);
             }
             else if(abilityType == 2)
             {

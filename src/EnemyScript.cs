@@ -137,6 +137,7 @@ public class EnemyScript : MonoBehaviour
     private void CheckKnightTiles(Vector3 direction, int distance)
     {
         hits = Physics.RaycastAll(transform.position, direction, distance);
+        System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 
         if (Physics.Raycast(transform.position + new Vector3(0, -0.5f, 0), new Vector3(0, 1, 0), out RaycastHit hit1, 1))
         {
@@ -157,9 +158,11 @@ public class EnemyScript : MonoBehaviour
             }
             else
             {
-                // A threatened tile under the player is saved, not marked, so the player script
-                // can react to it.
+                // A threatened tile under the player is counted but saved, not marked, so the
+                // player script can react to it.
                 playerScript.postThreatTile = hits[hits.Length - 1].transform.GetComponent<TileScript>();
+                hits[hits.Length - 1].transform.GetComponent<TileScript>().enemyThreatList.Add(this);
+                hits[hits.Length - 1].transform.GetComponent<TileScript>().threatCount++;
 
             }
 
@@ -170,9 +173,10 @@ public class EnemyScript : MonoBehaviour
 
     private void CheckValidTiles(Vector3 direction, int distance)
     {
-        // RaycastAll does not sort its hits by distance, so the breaks below depend on the order
-        // the physics engine returns them in.
+        // RaycastAll does not sort its hits by distance, so they are sorted nearest first for the
+        // breaks below.
         hits = Physics.RaycastAll(transform.position, direction, distance);
+        System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
         
         if (hits.Length > 0)
         { 
@@ -211,6 +215,9 @@ public class EnemyScript : MonoBehaviour
                     else
                     {
                         playerScript.postThreatTile = hits[i].transform.GetComponent<TileScript>();
+                        coveredTiles.Add(hits[i].transform.GetComponent<TileScript>());
+                        hits[i].transform.GetComponent<TileScript>().enemyThreatList.Add(this);
+                        hits[i].transform.GetComponent<TileScript>().threatCount++;
 
                         if (hits[i].transform.GetComponent<TileScript>().enemyOccupied)
                         {

@@ -72,8 +72,8 @@ public class GameManagerScript : MonoBehaviour
             Destroy(newBlood.gameObject, newBlood.startLifetime);
         }
        
-        // The game-over sound plays only in classic mode.
-        if (classicPlay)
+        // The game-over sound plays only when a classic run is over, not when a shield held.
+        if (classicPlay && playerScript.gameOver)
         {
             audioSource.clip = playerScript.gameOverSound;
             audioSource.Play();

@@ -238,9 +238,10 @@ public class PlayerScript : MonoBehaviour
     /// </summary>
     void CheckValidTiles(Vector3 direction, int distance)
     {
-        // RaycastAll returns hits in no guaranteed order, so stopping at the first enemy-occupied
-        // tile only cuts the slide short when hits arrive nearest first.
+        // RaycastAll returns hits in no guaranteed order, so they are sorted nearest first for the
+        // slide to stop at the first enemy-occupied tile.
         hits = Physics.RaycastAll(transform.position, direction, distance);
+        System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
         for (int i = 0; i < hits.Length; i++)
         {
             if (hits[i].collider != null)
@@ -271,6 +272,7 @@ public class PlayerScript : MonoBehaviour
     void CheckKnightTiles(Vector3 direction, int distance)
     {
         hits = Physics.RaycastAll(transform.position, direction, distance);
+        System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
         // With no hit, nothing is marked; the last index is only read once the array is known to
         // be non-empty.
         if (hits.Length > 0)

@@ -142,7 +142,7 @@ public class ScrollingBoardScript : MonoBehaviour
         if (level > 40)
         {
             difficultyLevelMin = 0;
-            difficultyLevelMax = formations.Count - 1;
+            difficultyLevelMax = formations.Count;
         }
         else
         {
@@ -193,8 +193,8 @@ public class ScrollingBoardScript : MonoBehaviour
                     validSpawnTiles.Add(tile);
                 }
             }
-            // r falls in 0..Count-2; with one valid tile it is 0.
-            int r = Random.Range(0, validSpawnTiles.Count - 1);
+            // r falls in 0..Count-1, so any valid tile can take the pickup.
+            int r = Random.Range(0, validSpawnTiles.Count);
 
             //generate ability;
             if (CloudVariables.importantValues[8] == 0 && CloudVariables.importantValues[9] == 0)
@@ -203,7 +203,7 @@ public class ScrollingBoardScript : MonoBehaviour
             }
             else if (CloudVariables.importantValues[8] == 1 && CloudVariables.importantValues[9] == 1)
             {
-                rrr = Random.Range(2, 10); //8 stones
+                rrr = Random.Range(2, 9); //7 stones
             }
             else if (CloudVariables.importantValues[8] == 1 && CloudVariables.importantValues[9] == 0)
             {

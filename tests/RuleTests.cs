@@ -16,14 +16,18 @@ public class RuleTests
     [Fact]
     public void EachPieceReachesItsTilesAndASlideStopsAtAnEnemy()
     {
-        string[] reach = { Bishop, "1 0,5 0,1 2,5 2,2 3,4 3", Rook, Rook + "," + Bishop, Rook.Replace(",3 5,3 6,3 7", "") + "," + Bishop };
+        string[] reach = { Bishop, "1 0,5 0,1 2,5 2,2 3,4 3", Rook, Rook + "," + Bishop, Rook.Replace(",3 5,3 6,3 7", "").Replace("0 1,", "") + "," + Bishop };
         for (int i = 0; i < reach.Length; i++)
         {
             var play = new Play();
             ScrollingBoardScript b = play.host.board;
             GameObject[] orbs = { b.bishopOrb, b.KnightOrb, b.castleOrb, b.queenOrb, b.queenOrb };
             play.Touch(orbs[i]);
-            if (i == 4) play.Place(1, 3, 4);
+            if (i == 4)
+            {
+                play.Place(1, 3, 4);
+                play.Place(1, 1, 1);
+            }
             play.Move(3, 1);
             Assert.Equal(Play.Squares(reach[i]), play.Marked(t => t.isMovable));
         }
@@ -43,8 +47,9 @@ public class RuleTests
 
         var blocked = new Play();
         blocked.Place(1, 3, 6);
+        blocked.Place(1, 3, 2);
         blocked.Place(4, 3, 4);
-        Assert.Equal(Play.Squares(marks[3].Replace(",3 7", "") + ",2 5,4 5"), blocked.Marked(t => t.enemyTileCovered));
+        Assert.Equal(Play.Squares(marks[3].Replace("3 0,3 1,", "").Replace(",3 7", "") + ",2 5,4 5,2 1,4 1"), blocked.Marked(t => t.enemyTileCovered));
 
         var play = new Play();
         EnemyScript rook = play.Place(4, 0, 2);
@@ -56,6 +61,20 @@ public class RuleTests
         play.Click(3, 2);
         play.Wait(0.5f);
         Assert.True(play.player.gameOver);
+        Assert.True(Playing(rook.GetComponent<Animator>(), "Attack_2"));
+
+        // Pieces that attack the player's own tile count it too, so a knight leaving it keeps a
+        // rook's mark, and stepping back onto it ends the run.
+        var under = new Play();
+        under.Move(3, 1);
+        EnemyScript knight = under.Place(3, 4, 3);
+        rook = under.Place(4, 0, 1);
+        under.Move(4, 2);
+        knight.DisableEnemyPiece();
+        Assert.Equal(new[] { rook }, under.Tile(3, 1).enemyThreatList);
+        under.Click(3, 1);
+        under.Wait(1f);
+        Assert.True(under.player.gameOver);
         Assert.True(Playing(rook.GetComponent<Animator>(), "Attack_2"));
     }
 
@@ -103,6 +122,7 @@ public class RuleTests
         Assert.False(Playing(shielded.player.aniamtor, "Die_2"));
         shielded.Wait(1f);
         Assert.Null(GameObject.Find("Blood(Clone)"));
+        Assert.NotSame(shielded.player.gameOverSound, shielded.host.manager.audioSource.clip);
         shielded.Move(3, 2);
         Assert.Equal(shielded.Tile(3, 2).transform.position, shielded.player.transform.position);
     }
@@ -139,7 +159,7 @@ public class RuleTests
     [Fact]
     public void UnlockFlagsChooseTheKindsOfPickup()
     {
-        foreach ((int eye, int sword, int[] kinds) in new[] { (1, 0, new[] { 2, 8 }), (0, 1, new[] { 2, 7 }), (1, 1, new[] { 2, 9 }) })
+        foreach ((int eye, int sword, int[] kinds) in new[] { (1, 0, new[] { 2, 8 }), (0, 1, new[] { 2, 7 }), (1, 1, new[] { 2, 8 }) })
         {
             var play = new Play(clear: false);
             (CloudVariables.importantValues[8], CloudVariables.importantValues[9]) = (eye, sword);

@@ -50,7 +50,7 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
         {
             RaycastHit[] hits = RaycastAll(origin, direction, maxDistance);
-            hitInfo = hits.FirstOrDefault();
+            hitInfo = hits.OrderBy(h => h.distance).FirstOrDefault();
             return hits.Length > 0;
         }
 
@@ -60,8 +60,9 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Every non-trigger box the ray enters within maxDistance, nearest first. A box that holds
-        /// the origin, or that the ray only grazes at an edge or a corner, is not hit.
+        /// Every non-trigger box the ray enters within maxDistance, in the order the boxes were made:
+        /// as in Unity, the hits are not sorted by distance. A box that holds the origin, or that
+        /// the ray only grazes at an edge or a corner, is not hit.
         /// </summary>
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance)
         {
@@ -89,7 +90,7 @@ namespace UnityEngine
                     hits.Add(new RaycastHit { collider = c, distance = near });
                 }
             }
-            return hits.OrderBy(h => h.distance).ToArray();
+            return hits.ToArray();
         }
 
         static float Get(Vector3 v, int axis)
