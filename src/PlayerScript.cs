@@ -155,7 +155,6 @@ public class PlayerScript : MonoBehaviour
 
         currentScore = 0;
         currentCrystals = 0;
-        currentCrystals = 0;
 
         enemysCapturedCount = 0;
         enemysMissedCount = 0;
@@ -391,8 +390,6 @@ public class PlayerScript : MonoBehaviour
             }
             else if (!isMoving && isRotating)
             {
-                // book is set but never read.
-                bool book = false;
                 if (enemyOccupied)
                 {
                     soundAudioSource.clip = playerAttackSound;
@@ -415,8 +412,6 @@ public class PlayerScript : MonoBehaviour
                     {
                         StartCoroutine(DelayBloodSplat(0.5f, targetTransform.position + new Vector3(0f, 0.35f, 0f), transform.rotation));
                     }
-
-                    book = true;
 
                     
                 }
@@ -603,11 +598,11 @@ public class PlayerScript : MonoBehaviour
                     // 10 seconds, so 8 seconds left means game over.
                     if (enemyTrap)
                     {
-                        bool turnOffGameOverinND = false;
+                        bool turnOffGameOver = false;
 
                         if (sheild)
                         {
-                            turnOffGameOverinND = true;
+                            turnOffGameOver = true;
                         }
                         else {
                             if (gameManager.classicPlay)
@@ -641,9 +636,9 @@ public class PlayerScript : MonoBehaviour
                         soundAudioSource.PlayDelayed(0.5f);
                         enemyAnimator = targetTransform.GetComponent<TileScript>().enemyThreatList[0].GetComponentInChildren<Animator>();
                         enemyAnimator.Play("Attack_2");
-                        if(gameManager.classicPlay && !turnOffGameOverinND) aniamtor.Play("Die_2");
+                        if(gameManager.classicPlay && !turnOffGameOver) aniamtor.Play("Die_2");
 
-                        if (turnOffGameOverinND)
+                        if (turnOffGameOver)
                         {
                             gameManager.StopWithDelay(false);
                         }
@@ -791,35 +786,34 @@ public class PlayerScript : MonoBehaviour
     IEnumerator DelayFireBlast(float seconds)
     {
         yield return new WaitForSeconds(seconds);
-        // This local speed hides the field of the same name; every projectile is pushed with a
-        // force of 500.
-        int speed = 500;
+        // Every projectile is pushed with a force of 500.
+        int force = 500;
 
         // Ability 2 fires the bishop's ball, 3 the knight's, 4 the castle's and 5 the queen's;
         // ability -1 fires nothing.
         if(currentAbility == 5)
         {
-            GameObject ball = Instantiate(fireBallQueen, fireSpawnPoint.position, transform.rotation) as GameObject;
+            GameObject ball = Instantiate(fireBallQueen, fireSpawnPoint.position, transform.rotation);
             ball.GetComponent<ETFXProjectileScript>().playerScript = this;
-            ball.GetComponent<Rigidbody>().AddForce(ball.transform.forward * speed);
+            ball.GetComponent<Rigidbody>().AddForce(ball.transform.forward * force);
         }
         else if(currentAbility == 4)
         {
-            GameObject ball = Instantiate(fireBallCastle, fireSpawnPoint.position, transform.rotation) as GameObject;
+            GameObject ball = Instantiate(fireBallCastle, fireSpawnPoint.position, transform.rotation);
             ball.GetComponent<ETFXProjectileScript>().playerScript = this;
-            ball.GetComponent<Rigidbody>().AddForce(ball.transform.forward * speed);
+            ball.GetComponent<Rigidbody>().AddForce(ball.transform.forward * force);
         }
         else if(currentAbility == 3)
         {
-            GameObject ball = Instantiate(fireBallKnight, fireSpawnPoint.position, transform.rotation) as GameObject;
+            GameObject ball = Instantiate(fireBallKnight, fireSpawnPoint.position, transform.rotation);
             ball.GetComponent<ETFXProjectileScript>().playerScript = this;
-            ball.GetComponent<Rigidbody>().AddForce(ball.transform.forward * speed);
+            ball.GetComponent<Rigidbody>().AddForce(ball.transform.forward * force);
         }
         else if(currentAbility == 2)
         {
-            GameObject ball = Instantiate(fireBallBishop, fireSpawnPoint.position, transform.rotation) as GameObject;
+            GameObject ball = Instantiate(fireBallBishop, fireSpawnPoint.position, transform.rotation);
             ball.GetComponent<ETFXProjectileScript>().playerScript = this;
-            ball.GetComponent<Rigidbody>().AddForce(ball.transform.forward * speed);
+            ball.GetComponent<Rigidbody>().AddForce(ball.transform.forward * force);
         }
 
 
