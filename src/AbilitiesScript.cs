@@ -258,7 +258,7 @@ public class AbilitiesScript : MonoBehaviour
             {
                 // No duration is set for type 8; markers go only on tiles whose threatCount is
                 // above zero at the moment of pickup.
-                GameObject thing;
+                GameObject marker;
                 // Every child of the three layers must carry a TileScript, otherwise GetComponent
                 // returns null and reading threatCount throws.
                 foreach(Transform child in playerScript.gameManager.scrollingBoardScript.layers[0])
@@ -267,24 +267,24 @@ public class AbilitiesScript : MonoBehaviour
                     {
                         // Marker is raised above the tile; layer 1 uses 0.15 instead of the 0.13
                         // used for layers 0 and 2.
-                        thing = Instantiate(threatTileObject, child.position + new Vector3(0,.13f,0), threatTileObject.transform.rotation);
-                        playerScript.gameManager.spawnedObjects.Add(thing);
+                        marker = Instantiate(threatTileObject, child.position + new Vector3(0,.13f,0), threatTileObject.transform.rotation);
+                        playerScript.gameManager.spawnedObjects.Add(marker);
                     }
                 }
                 foreach(Transform child in playerScript.gameManager.scrollingBoardScript.layers[1])
                 {
                     if(child.GetComponent<TileScript>().threatCount > 0)
                     {
-                        thing = Instantiate(threatTileObject, child.position + new Vector3(0,.15f,0), threatTileObject.transform.rotation);
-                        playerScript.gameManager.spawnedObjects.Add(thing);
+                        marker = Instantiate(threatTileObject, child.position + new Vector3(0,.15f,0), threatTileObject.transform.rotation);
+                        playerScript.gameManager.spawnedObjects.Add(marker);
                     }
                 }
                 foreach(Transform child in playerScript.gameManager.scrollingBoardScript.layers[2])
                 {
                     if(child.GetComponent<TileScript>().threatCount > 0)
                     {
-                        thing = Instantiate(threatTileObject, child.position + new Vector3(0,.13f,0), threatTileObject.transform.rotation);
-                        playerScript.gameManager.spawnedObjects.Add(thing);
+                        marker = Instantiate(threatTileObject, child.position + new Vector3(0,.13f,0), threatTileObject.transform.rotation);
+                        playerScript.gameManager.spawnedObjects.Add(marker);
                     }
                 }
             }

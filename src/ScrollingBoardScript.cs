@@ -28,9 +28,9 @@ public class ScrollingBoardScript : MonoBehaviour
     private int random;
 
     //level creation
-    private int r1;
-    private int r2;
-    private int r3;
+    private int currentFormation;
+    private int nextFormation;
+    private int previousFormation;
     private int count;
     public int rrr;
 
@@ -69,9 +69,9 @@ public class ScrollingBoardScript : MonoBehaviour
         rightIndex = 0;
         rightFormationIndex = 0;
         random = 0;
-        r1 = 0;
-        r2 = 0;
-        r3 = 0;
+        currentFormation = 0;
+        nextFormation = 0;
+        previousFormation = 0;
         difficultyLevelMax = 5;
         difficultyLevelMin = 0;
         level = 0;
@@ -115,8 +115,8 @@ public class ScrollingBoardScript : MonoBehaviour
             formation.transform.position = new Vector3(15, 0, 0);
         }
         // Integer Random.Range excludes the max, so the first pick is 0..4.
-        r1 = Random.Range(difficultyLevelMin, difficultyLevelMax);
-        formations[r1].transform.position = new Vector3(0, 0, 0);
+        currentFormation = Random.Range(difficultyLevelMin, difficultyLevelMax);
+        formations[currentFormation].transform.position = new Vector3(0, 0, 0);
         rightFormationIndex = difficultyLevelMax;
     }
 
@@ -150,31 +150,31 @@ public class ScrollingBoardScript : MonoBehaviour
         }
 
         // Formations are single instances, so the new pick must differ from the two on the layers
-        // still ahead (r1, r3). Otherwise one would be pulled off a visible layer. Since r1 is set
-        // to r2 below, this loop always rolls at least once. The range must hold a third value or
-        // it never ends.
-        while (r1 == r2 || r2 == r3)
+        // still ahead (currentFormation, previousFormation). Otherwise one would be pulled off a
+        // visible layer. Since currentFormation is set to nextFormation below, this loop always
+        // rolls at least once. The range must hold a third value or it never ends.
+        while (currentFormation == nextFormation || nextFormation == previousFormation)
         {
-            r2 = Random.Range(difficultyLevelMin, difficultyLevelMax);
+            nextFormation = Random.Range(difficultyLevelMin, difficultyLevelMax);
         }
 
-        r3 = r1;
-        r1 = r2;
+        previousFormation = currentFormation;
+        currentFormation = nextFormation;
 
         ///////////////////////////////////////////////////////////
         //Move planned formation to next position
 
-        formations[r1].transform.position = layers[rightIndex].position;
+        formations[currentFormation].transform.position = layers[rightIndex].position;
 
         // Every enemy is activated and placed before any CheckMoves runs, so moves are computed
         // against the complete formation.
-        foreach (Transform enemy in formations[r1].transform)
+        foreach (Transform enemy in formations[currentFormation].transform)
         {
             enemy.gameObject.SetActive(true);
             enemy.GetComponent<EnemyScript>().CheckPlacements();
         }
 
-        foreach (Transform enemy in formations[r1].transform)
+        foreach (Transform enemy in formations[currentFormation].transform)
         {
             enemy.GetComponent<EnemyScript>().CheckMoves();
         }

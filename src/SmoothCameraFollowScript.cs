@@ -12,7 +12,6 @@ public class SmoothCameraFollowScript : MonoBehaviour
 	void LateUpdate()
     {
 
-        Vector3 playerScreenPos = Camera.main.WorldToViewportPoint(playerTransform.position);
              // Follows only when the player reaches a new furthest z, so the camera never pulls
              // back when the player retreats.
              if(max <= playerTransform.position.z)
